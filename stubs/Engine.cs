@@ -63,9 +63,10 @@ namespace UnityEngine
             time = frames / 30.0;
         }
 
-        static void Call(MonoBehaviour behaviour, string method)
+        // Calls the behaviour's method of that name, private ones too, where it has one.
+        internal static object Call(MonoBehaviour behaviour, string method)
         {
-            behaviour.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(behaviour, null);
+            return behaviour.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(behaviour, null);
         }
 
         // Runs a coroutine up to its next yield and keeps it until its wait is over.
@@ -80,11 +81,9 @@ namespace UnityEngine
 
     public class MonoBehaviour : Object
     {
-        // Starts the IEnumerator method of that name, private ones too.
         public void StartCoroutine(string methodName)
         {
-            var method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            Engine.Resume((IEnumerator)method.Invoke(this, null));
+            Engine.Resume((IEnumerator)Engine.Call(this, methodName));
         }
     }
 
