@@ -90,6 +90,8 @@ public class GameManager : MonoBehaviour
             yield return new WaitForSeconds(3);
             cardDrawAnim.SetBool("drawn", false);
             yield return new WaitForSeconds(3);
+            // A card that ends the game offers no next draw and counts no level.
+            if(gameOver) yield break;
             // The next draw is enabled before level is incremented, but both happen in the same
             // frame.
             StartCoroutine("beginBattle");

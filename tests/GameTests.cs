@@ -185,6 +185,9 @@ public class GameTests
         Card(1, 1);
         Assert.True(game.gameOverGameObj.activeSelf);
         Assert.Contains("gameOverGameObj: shown", log.ToString());
+        // The losing card offers no next draw and counts no level.
+        Assert.False(game.drawCardBTN.enabled);
+        Assert.Equal(1, game.level);
     }
 
     [Fact]
